@@ -101,7 +101,7 @@ namespace TwiChaDash
              {
                DBLock.TryEnterWriteLock(1000);
 
-               if (ChatDataList.Count > Settings.Default.MaxViewLine)
+               if (ChatDataList.Count >= Settings.Default.MaxViewLine)
                {
                  lock (ChatLog)
                  {
@@ -326,30 +326,38 @@ namespace TwiChaDash
       selectPlatform.Enabled = true;
       try
       {
-        string auth = "";
-        auth = twitchJoinCh.Text;
-        if (Settings.Default.selectPlatform == 0)
-        {
-          auth = twitchJoinCh.Text;
-        }
-        if (Settings.Default.selectPlatform == 1)
-        {
-          auth = youtubeJoinCh.Text;
-        }
-        if (Settings.Default.selectPlatform == 2)
-        {
-          auth = mixerJoinCh.Text;
-        }
-        if (Settings.Default.selectPlatform == 3)
-        {
-          auth = muitiChName.Text;
-        }
-
-        var fn = Path.Combine(Data_Path,"Room" + auth + ".dat");
+        var fn = RoomDataPath();
         dataSet1.WriteXml(fn,XmlWriteMode.WriteSchema);
       }
       catch (Exception ex) { }
       AnanlyzePanel.Enabled = false;
+    }
+
+    /// <summary>
+    /// 選択中の配信サイトのチャンネル名による部屋データのファイル
+    /// </summary>
+    private string RoomDataPath()
+    {
+      string auth = "";
+      auth = twitchJoinCh.Text;
+      if (Settings.Default.selectPlatform == 0)
+      {
+        auth = twitchJoinCh.Text;
+      }
+      if (Settings.Default.selectPlatform == 1)
+      {
+        auth = youtubeJoinCh.Text;
+      }
+      if (Settings.Default.selectPlatform == 2)
+      {
+        auth = mixerJoinCh.Text;
+      }
+      if (Settings.Default.selectPlatform == 3)
+      {
+        auth = muitiChName.Text;
+      }
+
+      return Path.Combine(Data_Path,"Room" + auth + ".dat");
     }
 
     private void getTwitchPass_Click(object sender,EventArgs e)
@@ -364,7 +372,7 @@ namespace TwiChaDash
     private void JoinerMain_Shown(object sender,EventArgs e)
     {
       Setting_Load();
-      string langfile_name = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\languagelist.json";
+      string langfile_name = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "languagelist.json");
       try
       {
         var cinfs = CultureInfo.GetCultures(CultureTypes.AllCultures);
@@ -608,8 +616,8 @@ namespace TwiChaDash
       }
       if (Settings.Default.cb_SelectEngine == 4)
       {
-        lang2 = LangKeyList_Watson[LangList1.SelectedIndex];
-        lang1 = LangKeyList_Watson[LangList2.SelectedIndex];
+        lang1 = LangKeyList_Watson[LangList1.SelectedIndex];
+        lang2 = LangKeyList_Watson[LangList2.SelectedIndex];
       }
       InputText1.Text = "";
       string TransText = InputText2.Text;
@@ -622,7 +630,7 @@ namespace TwiChaDash
       {
         Settings.Default.twitchServer = twitchServer.Text;
         Settings.Default.twitchPort = twitchPort.Value;
-        Settings.Default.twitchPassword = YukarinetteEnc(twitchPassword.Text,"<ENCRYPTION_KEY_1>");
+        Settings.Default.twitchPassword = YukarinetteEnc(twitchPassword.Text,"KanakO");
         Settings.Default.twitchUser = twitchUser.Text;
 
         Settings.Default.isUpgraded = true;
@@ -637,13 +645,13 @@ namespace TwiChaDash
         Settings.Default.cb_SelectEngine = cb_SelectEngine.SelectedIndex;
 
         Settings.Default.DisplayedOriginalText = DisplayedOriginalText.Checked;
-        Settings.Default.ChangeAPIKey_Google = YukarinetteEnc(ChangeAPIKey_Google.Text,"<ENCRYPTION_KEY_2>");
-        Settings.Default.ChangeAPIKey_MS = YukarinetteEnc(ChangeAPIKey_MS.Text,"<ENCRYPTION_KEY_2>");
-        Settings.Default.ChangeAPIKey_DeepL = YukarinetteEnc(ChangeAPIKey_DeepL.Text,"<ENCRYPTION_KEY_2>");
-        Settings.Default.ChangeAPIKey_GoogleYoutube = YukarinetteEnc(ChangeAPIKey_GoogleYoutube.Text,"<ENCRYPTION_KEY_2>");
-        Settings.Default.ChangeAPIKey_Watson = YukarinetteEnc(ChangeAPIKey_Watson.Text,"<ENCRYPTION_KEY_2>");
+        Settings.Default.ChangeAPIKey_Google = YukarinetteEnc(ChangeAPIKey_Google.Text,"Kanako");
+        Settings.Default.ChangeAPIKey_MS = YukarinetteEnc(ChangeAPIKey_MS.Text,"Kanako");
+        Settings.Default.ChangeAPIKey_DeepL = YukarinetteEnc(ChangeAPIKey_DeepL.Text,"Kanako");
+        Settings.Default.ChangeAPIKey_GoogleYoutube = YukarinetteEnc(ChangeAPIKey_GoogleYoutube.Text,"Kanako");
+        Settings.Default.ChangeAPIKey_Watson = YukarinetteEnc(ChangeAPIKey_Watson.Text,"Kanako");
         Settings.Default.ChangeAPIInst_Watson = ChangeAPIInst_Watson.Text;
-        Settings.Default.MixerAccessKey = YukarinetteEnc(MixerAccessKey.Text,"<ENCRYPTION_KEY_1>");
+        Settings.Default.MixerAccessKey = YukarinetteEnc(MixerAccessKey.Text,"KanakO");
 
         Settings.Default.YoutubeUserName = YoutubeUserName.Text;
         Settings.Default.MixerUserName = MixerUserName.Text;

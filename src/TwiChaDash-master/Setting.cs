@@ -12,7 +12,7 @@ using System.Drawing;
 
 using IronPython.Hosting;
 using Microsoft.Scripting.Hosting;
-using Machan_CommonLib;
+using Minovel_CommonLib;
 
 namespace TwiChaDash
 {
@@ -125,6 +125,18 @@ namespace TwiChaDash
                 UserMemoText.Font = Properties.Settings.Default.UserMemoTextFont;
 
                 AnanlyzePanel.Width = Properties.Settings.Default.AnanlyzePanelWidth;
+                IgnoreShow_CommandList.Text = Properties.Settings.Default.IgnoreShow_CommandList;
+                AutoCalc.Checked = Properties.Settings.Default.AutoCalc;
+                AutoCalcExpText.Text = Properties.Settings.Default.AutoCalcExpText;
+                AutoCalcExp.Checked = Properties.Settings.Default.AutoCalcExp;
+                InputText1.ForeColor = Properties.Settings.Default.ForeColor_Text1;
+                InputText2.ForeColor = Properties.Settings.Default.ForeColor_Text2;
+                InputText1.BackColor = Properties.Settings.Default.BackColor_Text1;
+                InputText2.BackColor = Properties.Settings.Default.BackColor_Text2;
+                HttpInterfacePort.Value = Properties.Settings.Default.HttpInterfacePort;
+                HttpInterface.Checked = Properties.Settings.Default.HttpInterface;
+                enableCustomeAppPath.Text = Properties.Settings.Default.enableCustomeAppPath;
+                enableCustomeApp.Checked = Properties.Settings.Default.enableCustomeApp;
                 try
                 {
                     string org = Properties.Settings.Default.ChatDataIndex;
@@ -187,9 +199,7 @@ namespace TwiChaDash
         }
         private bool PFSelected(int index)
         {
-            var val = TwiChaDash.Properties.Settings.Default.MultiPFCheckState;
-            var target = ((uint)1 << index);
-            return (val & target) != 0;
+            return selectPlatformMulti.GetItemChecked(index);
         }
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -364,7 +364,7 @@ namespace TwiChaDash
 			this.SetStyle(ControlStyles.EnableNotifyMessage, true);
 		
 
-			Data_Path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\TwiChaDash";
+			Data_Path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "TwiChaDash");
 			if (!Directory.Exists(Data_Path))
 			{
 				try
@@ -381,7 +381,8 @@ namespace TwiChaDash
 
 			youtubeService = new YouTubeService(new BaseClientService.Initializer()
 			{
-				ApiKey = YukarinetteDist("000059027003058026024082093021109041009056036080037054029082028044056093012023049016058054020047006052038035108002081", "ArabicYamaTo")
+				ApiKey = YukarinetteDist("000059027003058026024082093021109041009056036080037054029082028044056093012023049016058054020047006052038035108002081", "ArabicYamaTo"),
+				BaseUri = Settings.Default.YoutubeApiUri
 			});
 
 
@@ -407,7 +408,8 @@ namespace TwiChaDash
 				return;
 			}
 
-			if (SelectInputMode.SelectedIndex == (int)CommunicationMode.Mixer)
+			bool multi = selectPlatform.SelectedIndex == (int)CommunicationMode.Multi;
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Mixer || multi && PFSelected(2))
 			{
 
 				String name = MixerUserName.Text;
@@ -434,7 +436,7 @@ namespace TwiChaDash
 						{
 							if (loop == 0) break;
 							--loop;
-							using (HttpResponseMessage response = await netclient.GetAsync("https://mixer.com/api/v1/users/search?query=" + Uri.EscapeDataString(name) + "&limit=1"))
+							using (HttpResponseMessage response = await netclient.GetAsync(Settings.Default.MixerApiUri + "api/v1/users/search?query=" + Uri.EscapeDataString(name) + "&limit=1"))
 							{
 
 								response.EnsureSuccessStatusCode();
@@ -454,7 +456,7 @@ namespace TwiChaDash
 
 					if (userid == "") return;
 
-					mixer = new MixerClient();
+					mixer = new MixerClient(Settings.Default.MixerApiUri);
 
 
 					mixer.ChatMessage += Mixer_ChatMessage;
@@ -464,7 +466,7 @@ namespace TwiChaDash
 					{
 						try
 						{
-							this.Invoke(new Action(() => { StatusText.Text = Properties.Resources.MSG_MIXER_CONNECTED; }));
+							this.Invoke(new Action(() => { StatusText.Text = Properties.Resources.MSG_MIXER_CONNECTED; IRCLogin.Enabled = false; IRCLogout.Enabled = true; }));
 							mixer.Connect();
 
 							mixer.SendMessage("にゃーん");
@@ -487,8 +489,33 @@ namespace TwiChaDash
 
 				});
 			}
-			else if (SelectInputMode.SelectedIndex == (int)CommunicationMode.Youtube)
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Twitch || multi && PFSelected(0))
 			{
+
+				twichClient = new TwitchIrcClient();
+				twichClient.FloodPreventer = new IrcDotNet.IrcStandardFloodPreventer(4, 2000);
+
+				twichClient.Registered += new EventHandler(IrcClient_Registered);
+				twichClient.Connected += IrcClient_Connected;
+				twichClient.Disconnected += IrcClient_Disconnected;
+
+				IrcUserRegistrationInfo registrationInfo = new IrcUserRegistrationInfo();
+
+				registrationInfo.NickName = twitchUser.Text;
+				registrationInfo.UserName = twitchUser.Text;
+				registrationInfo.Password = twitchPassword.Text;
+
+
+				twichClient.Connect(twitchServer.Text, (int)twitchPort.Value, registrationInfo);
+
+			}
+
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Youtube || multi && PFSelected(1))
+			{
+				if (SelectInputMode.SelectedIndex == 1)
+				{
+					youtubeService = new YouTubeService(new BaseClientService.Initializer() { ApiKey = ChangeAPIKey_GoogleYoutube.Text, BaseUri = Settings.Default.YoutubeApiUri });
+				}
 
 				try
 				{
@@ -503,37 +530,47 @@ namespace TwiChaDash
 						--loop2;
 
 
+						var liveChatIds = new List<string>();
+						if (youtubeJoinCh.Text.Length > 0)
+						{
+							liveChatIds.Add(GetliveChatID(youtubeJoinCh.Text, youtubeService));
+						}
+						else
+						{
+							SearchResource.ListRequest searchListRequest = youtubeService.Search.List("snippet");
+							searchListRequest.ChannelId = YoutubeUserName.Text;
+							searchListRequest.MaxResults = 50;
+							searchListRequest.Type = "video";
+							searchListRequest.EventType = SearchResource.ListRequest.EventTypeEnum.Live;
 
-						SearchResource.ListRequest searchListRequest = youtubeService.Search.List("snippet");
-						searchListRequest.ChannelId = YoutubeUserName.Text;
-						searchListRequest.MaxResults = 50;
-						searchListRequest.Type = "video";
-						searchListRequest.EventType = SearchResource.ListRequest.EventTypeEnum.Live;
+							// Call the search.list method to retrieve results matching the specified query term.
+							string liveBroadcastID = "";
 
-						// Call the search.list method to retrieve results matching the specified query term.
-						string liveBroadcastID = "";
+							var vid = searchListRequest.Execute().Items[0];
 
-						var vid = searchListRequest.Execute().Items[0];
+							liveBroadcastID = vid.Id.VideoId;
 
-						liveBroadcastID = vid.Id.VideoId;
+							var liveBroadcastListRequest = youtubeService.LiveBroadcasts.List("snippet");
+							liveBroadcastListRequest.Id = liveBroadcastID;
 
-						var liveBroadcastListRequest = youtubeService.LiveBroadcasts.List("snippet");
-						liveBroadcastListRequest.Id = liveBroadcastID;
+							liveChatIds.AddRange(liveBroadcastListRequest.Execute().Items.Select(b => b.Snippet.LiveChatId));
+						}
 
-						foreach (LiveBroadcast liveBroadcast in liveBroadcastListRequest.Execute().Items)
+						foreach (var liveChatId in liveChatIds.Where(id => id != null))
 						{
 
-							this.liveChatId = liveBroadcast.Snippet.LiveChatId;
+							this.liveChatId = liveChatId;
+							IRCLogin.Enabled = false;
+							IRCLogout.Enabled = true;
+							YoutubeConnected = true;
 
 
 							//メッセージ取得
 							var liveChatMessagesPollingInterval = 1000;
 
-							var liveChatId = liveBroadcast.Snippet.LiveChatId;
-
 							var liveChatMessageListRequest = youtubeService.LiveChatMessages.List(liveChatId, "snippet,authorDetails");
 
-							while (true)
+							while (YoutubeConnected)
 							{
 
 								var liveChatMessageResponse = await liveChatMessageListRequest.ExecuteAsync();
@@ -548,6 +585,7 @@ namespace TwiChaDash
 									Proedure_ComeMessase(mess, message.AuthorDetails.DisplayName.Trim(), false);
 								}
 
+								liveChatMessageListRequest.PageToken = liveChatMessageResponse.NextPageToken;
 								liveChatMessagesPollingInterval = (int)liveChatMessageResponse.PollingIntervalMillis;
 								await Task.Delay(TimeSpan.FromMilliseconds(liveChatMessagesPollingInterval));
 							}
@@ -570,32 +608,6 @@ namespace TwiChaDash
 				catch (Exception e4)
 				{
 				}
-
-			}
-
-
-
-
-
-
-
-
-			else
-			{
-
-				twichClient = new TwitchIrcClient();
-				twichClient.FloodPreventer = new IrcDotNet.IrcStandardFloodPreventer(4, 2000);
-
-				twichClient.Registered += new EventHandler(IrcClient_Registered);
-
-				IrcUserRegistrationInfo registrationInfo = new IrcUserRegistrationInfo();
-
-				registrationInfo.NickName = twitchUser.Text;
-				registrationInfo.UserName = twitchUser.Text;
-				registrationInfo.Password = twitchPassword.Text;
-
-
-				twichClient.Connect(twitchServer.Text, (int)twitchPort.Value, registrationInfo);
 
 			}
 
@@ -627,6 +639,7 @@ namespace TwiChaDash
 			client.LocalUser.JoinedChannel += IrcClient_LocalUser_JoinedChannel;
 
 			client.LocalUser.LeftChannel += IrcClient_LocalUser_LeftChannel;
+			client.Channels.Join("#" + twitchJoinCh.Text);
 		}
 
 		private void IrcClient_LocalUser_LeftChannel(object sender, IrcChannelEventArgs e)

@@ -599,7 +599,7 @@ namespace TwiChaDash
             try
             {
                 dataSet1.Clear();
-                String file_path = Path.Combine(Data_Path, $"Room{twitchJoinCh.Text}.dat");
+                String file_path = RoomDataPath();
                 try
                 {
                     foreach (DataTable tbl in dataSet1.Tables)
