@@ -30,11 +30,7 @@ namespace TwiChaDash.Tests
 
         public FormFixture()
         {
-            foreach (var name in new[] { "GoogleTransUri", "GoogleApiTransUri", "MsTransUri", "DeepLUri", "MixerApiUri" })
-            {
-                Settings.Default[name] = StandIn;
-            }
-            Settings.Default["YoutubeApiUri"] = StandIn + "youtube/v3/";
+            PointAtStandIns();
             JoinerMain form = null;
             var shown = new ManualResetEventSlim();
             var thread = new Thread(() =>
@@ -48,6 +44,17 @@ namespace TwiChaDash.Tests
             thread.Start();
             Assert.True(shown.Wait(60000), "the main window was not shown");
             Form = form;
+            // 設定の Upgrade (初回の Setting_Load) が読み直したので、もう一度
+            PointAtStandIns();
+        }
+
+        private static void PointAtStandIns()
+        {
+            foreach (var name in new[] { "GoogleTransUri", "GoogleApiTransUri", "MsTransUri", "DeepLUri", "MixerApiUri" })
+            {
+                Settings.Default[name] = StandIn;
+            }
+            Settings.Default["YoutubeApiUri"] = StandIn + "youtube/v3/";
         }
 
         public void Dispose()

@@ -296,11 +296,11 @@ namespace TwiChaDash
                 {
                     this.Invoke(new Action(() =>
                     {
-                        StatusText.Text = Properties.Resources.MSG_YOUTUBE_QUOTA;
                         if (Properties.Settings.Default.selectPlatform == 1)
                         {
                             IRCLogout_Click(null, null);
                         }
+                        StatusText.Text = Properties.Resources.MSG_YOUTUBE_QUOTA;
                     }));
                 }
 
