@@ -21,6 +21,7 @@ Boyomi-chan (read aloud) stands in on TCP 50001 (its binary command) and HTTP 50
 """
 import argparse
 import base64
+import gzip
 import json
 import re
 import socketserver
@@ -119,7 +120,10 @@ class Handler(BaseHTTPRequestHandler):
         self.url = urlparse(self.path)
         self.query = {k: v[-1] for k, v in parse_qs(self.url.query).items()}
         length = int(self.headers.get("Content-Length") or 0)
-        self.body = self.rfile.read(length).decode("utf-8") if length else ""
+        raw = self.rfile.read(length) if length else b""
+        if self.headers.get("Content-Encoding") == "gzip":
+            raw = gzip.decompress(raw)
+        self.body = raw.decode("utf-8")
         if "application/x-www-form-urlencoded" in (self.headers.get("Content-Type") or ""):
             self.query.update({k: v[-1] for k, v in parse_qs(self.body).items()})
 

@@ -545,8 +545,12 @@ namespace TwiChaDash
                                 catch (Exception) { }
                                 finally
                                 {
-                                    row[j].EndEdit();
-                                    row[j].AcceptChanges();
+                                    try
+                                    {
+                                        row[j].EndEdit();
+                                        row[j].AcceptChanges();
+                                    }
+                                    catch { }
                                 }
                             }
                         }
