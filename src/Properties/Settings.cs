@@ -7,6 +7,18 @@ namespace TwiChaDash.Properties
     {
         public static Settings Default { get; } = (Settings)Synchronized(new Settings());
 
+        /// <summary>
+        /// Mono は既定値のままの項目を空で書き出すので、保存の前に全項目を値として持たせる
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+            {
+                value.PropertyValue = value.PropertyValue;
+            }
+            base.Save();
+        }
+
         [UserScopedSetting, DefaultSettingValue("irc.chat.twitch.tv")]
         public string twitchServer { get => (string)this["twitchServer"]; set => this["twitchServer"] = value; }
         [UserScopedSetting, DefaultSettingValue("6667")]

@@ -146,7 +146,7 @@ namespace TwiChaDash
             TransSplit = DockIn(MainPanel, new Splitter(), DockStyle.Bottom, 4);
             TransTextPanel = DockIn(MainPanel, new Panel(), DockStyle.Bottom, 64);
             Log = new DataGridViewTextBoxColumn { Name = "Log", HeaderText = "ログ", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill };
-            Log.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
+            ChatLog.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             ChatLog.Columns.Add(Log);
             ChatLog.AllowUserToAddRows = false;
             ChatLog.AllowUserToDeleteRows = false;
@@ -245,6 +245,7 @@ namespace TwiChaDash
             label163 = Put(twitch_chat, new Label(), "パスワード", 8, 108, 110);
             twitchPassword = Put(twitch_chat, new TextBox { UseSystemPasswordChar = true }, "", 120, 104, 200);
             getTwitchPass = Put(twitch_chat, new Button(), "取得", 326, 102, 60);
+            Put(twitch_chat, new Label(), "チャンネル", 8, 136, 110);
             twitchJoinCh = Put(twitch_chat, new TextBox(), "", 120, 132, 200);
 
             YoutubeLiveSetting = DockIn(tp_Youtube, new GroupBox(), DockStyle.Fill);
