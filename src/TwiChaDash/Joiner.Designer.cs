@@ -342,7 +342,7 @@ namespace TwiChaDash
             tpBouyomi = new TabPage("棒読みちゃん");
             tpReading = new TabPage("読み方");
             VoiceControl.TabPages.AddRange(new[] { tpBouyomi, tpReading });
-            gp_Bouyomi = Put(tpBouyomi, new GroupBox { Height = 220 }, "棒読みちゃん", 8, 8, 400);
+            gp_Bouyomi = Put(tpBouyomi, new GroupBox { Height = 240 }, "棒読みちゃん", 8, 8, 400);
             SendBoyomichan = Put(gp_Bouyomi, new CheckBox(), "棒読みちゃんに送る", 8, 20, 200);
             label9 = Put(gp_Bouyomi, new Label(), "方式", 8, 52, 100);
             BouyoumiMethod = Put(gp_Bouyomi, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList }, "", 110, 48, 200);
@@ -353,7 +353,7 @@ namespace TwiChaDash
             groupBox6 = Put(gp_Bouyomi, new GroupBox { Height = 50 }, "原文", 8, 126, 380);
             SendBoyomichan_Before = Put(groupBox6, new CheckBox(), "読む", 8, 20, 100);
             BouyomiVoice_Before = Put(groupBox6, Range(new NumericUpDown(), 0, 20000), "", 192, 18, 80);
-            groupBox7 = Put(gp_Bouyomi, new GroupBox { Height = 50 }, "翻訳文", 8, 170, 380);
+            groupBox7 = Put(gp_Bouyomi, new GroupBox { Height = 50 }, "翻訳文", 8, 182, 380);
             SendBoyomichan_After = Put(groupBox7, new CheckBox(), "読む", 8, 20, 100);
             BouyomiVoice_After = Put(groupBox7, Range(new NumericUpDown(), 0, 20000), "", 192, 18, 80);
             groupBox5 = Put(tpReading, new GroupBox { Height = 110 }, "名前を読む", 8, 8, 400);
