@@ -156,6 +156,8 @@ namespace TwiChaDash
             ChatLog.MultiSelect = false;
             ChatLog.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             ChatLog.ContextMenuStrip = ListMenu;
+            // Mono は追加した行の高さを文字に合わせないので、ここで合わせる
+            ChatLog.RowsAdded += (sender, e) => ChatLog.AutoResizeRow(e.RowIndex, DataGridViewAutoSizeRowMode.AllCells);
 
             InputText1 = DockIn(OriginalTextPanel, new TextBox { Multiline = true }, DockStyle.Fill);
             panel4 = DockIn(OriginalTextPanel, new Panel(), DockStyle.Right, 200);
