@@ -33,6 +33,17 @@ namespace Google.Apis.YouTube.v3
         public VideosResource Videos { get; }
     }
 
+    /// <summary>要求を作るサービスを持つリソース</summary>
+    public abstract class Resource
+    {
+        protected readonly IClientService service;
+
+        protected Resource(IClientService service)
+        {
+            this.service = service;
+        }
+    }
+
     /// <summary>part と key を持つ GET の要求</summary>
     public abstract class YouTubeRequest<TResponse> : ClientServiceRequest<TResponse>
     {
@@ -67,13 +78,10 @@ namespace Google.Apis.YouTube.v3
         }
     }
 
-    public class SearchResource
+    public class SearchResource : Resource
     {
-        private readonly IClientService service;
-
-        public SearchResource(IClientService service)
+        public SearchResource(IClientService service) : base(service)
         {
-            this.service = service;
         }
 
         public virtual ListRequest List(string part) => new ListRequest(service, part);
@@ -111,13 +119,10 @@ namespace Google.Apis.YouTube.v3
         }
     }
 
-    public class LiveBroadcastsResource
+    public class LiveBroadcastsResource : Resource
     {
-        private readonly IClientService service;
-
-        public LiveBroadcastsResource(IClientService service)
+        public LiveBroadcastsResource(IClientService service) : base(service)
         {
-            this.service = service;
         }
 
         public virtual ListRequest List(string part) => new ListRequest(service, part);
@@ -139,13 +144,10 @@ namespace Google.Apis.YouTube.v3
         }
     }
 
-    public class VideosResource
+    public class VideosResource : Resource
     {
-        private readonly IClientService service;
-
-        public VideosResource(IClientService service)
+        public VideosResource(IClientService service) : base(service)
         {
-            this.service = service;
         }
 
         public virtual ListRequest List(string part) => new ListRequest(service, part);
@@ -167,13 +169,10 @@ namespace Google.Apis.YouTube.v3
         }
     }
 
-    public class LiveChatMessagesResource
+    public class LiveChatMessagesResource : Resource
     {
-        private readonly IClientService service;
-
-        public LiveChatMessagesResource(IClientService service)
+        public LiveChatMessagesResource(IClientService service) : base(service)
         {
-            this.service = service;
         }
 
         public virtual ListRequest List(string liveChatId, string part) => new ListRequest(service, liveChatId, part);
