@@ -61,7 +61,7 @@ namespace TwiChaDash.Tests
         }
 
         [Fact]
-        public void ViewerList_AddDeleteResetClearAndColumns()
+        public void ViewerList_AddResetClearAndColumns()
         {
             f.Form.BeginInvoke(new Action(() => f.Click("AddRoomItem")));
             Machan.InputDialog dialog = null;
@@ -81,20 +81,30 @@ namespace TwiChaDash.Tests
             f.Click("FirstCheckClear");
             Assert.Equal("", f.RoomRow("a")["FirstCheck"]);
 
-            f.Ui(() =>
-            {
-                var grid = f.C<DataGridView>("ChatData");
-                grid.ClearSelection();
-                grid.Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells["ID"].Value != "b").ToList().ForEach(r => r.Selected = true);
-            });
-            f.Click("DelRoomItem");
-            Assert.Equal(new[] { "b" }, f.Ui(() => f.Room.AsEnumerable().Select(r => r.Field<string>("ID")).ToArray()));
             f.Click("ListClear");
             Assert.Equal(0, f.Ui(() => f.Room.Rows.Count));
 
             f.Ui(() => f.C<ToolStripMenuItem>("tsCount").PerformClick());
             Assert.False(f.Ui(() => f.C<DataGridView>("ChatData").Columns["Count"].Visible));
             f.Ui(() => f.C<ToolStripMenuItem>("tsCount").PerformClick());
+        }
+
+        [Fact]
+        public void DelRoomItem_RemovesExactlyTheSelectedViewers()
+        {
+            foreach (var id in new[] { "back", "ytback", "v1", "v2", "v3", "v4" })
+            {
+                f.Form.Proedure_ComeMessase("hi", id, false);
+            }
+            f.Ui(() =>
+            {
+                // v2 をクリックして v3 を Shift+クリックしたときのように、現在のセルは v3 に
+                var grid = f.C<DataGridView>("ChatData");
+                grid.CurrentCell = grid.Rows[4].Cells["ID"];
+                grid.Rows[3].Selected = true;
+            });
+            f.Click("DelRoomItem");
+            Assert.Equal(new[] { "back", "ytback", "v1", "v4" }, f.Ui(() => f.Room.AsEnumerable().Select(r => r.Field<string>("ID")).ToArray()));
         }
 
         [Fact]

@@ -530,9 +530,11 @@ namespace TwiChaDash
             {
                 try
                 {
-                    for (int i = ChatData.SelectedRows.Count-1; i >= 0; i--)
+                    // 削除で選択行がずれるので、先に選択された ID を取っておく
+                    var ids = ChatData.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Cells["ID"].Value.ToString()).ToArray();
+                    for (int i = ids.Length-1; i >= 0; i--)
                     {
-                        var row = dataSet1.Tables["Room"].AsEnumerable().Where(r => r.Field<string>("ID") == ChatData.SelectedRows[i].Cells["ID"].Value.ToString()).ToArray();
+                        var row = dataSet1.Tables["Room"].AsEnumerable().Where(r => r.Field<string>("ID") == ids[i]).ToArray();
                         if (row.Length > 0)
                         {
                             for(int j=0;j < row.Length; j++)
