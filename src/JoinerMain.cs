@@ -486,12 +486,14 @@ namespace TwiChaDash
         return;
       }
 
+      // 各サイトの送信で入力欄が消されるので、先に送る文を取っておく
+      var sendText = InputText2.Text;
       if (twitchConnected)
       {
-        Proedure_ComeMessase(InputText2.Text,twitchUser.Text,sender == null);
+        Proedure_ComeMessase(sendText,twitchUser.Text,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
-          var bufs = InputText2.Text.Replace("\r\n","\n").Split('\n');
+          var bufs = sendText.Replace("\r\n","\n").Split('\n');
           for (int i = 0;i < bufs.Length;i++)
           {
             try
@@ -525,10 +527,10 @@ namespace TwiChaDash
           return;
         }
         // youtube
-        Proedure_ComeMessase(InputText2.Text,Settings.Default.YoutubeUserName,sender == null);
+        Proedure_ComeMessase(sendText,Settings.Default.YoutubeUserName,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
-          var bufs = InputText2.Text.Replace("\r\n","\n").Split('\n');
+          var bufs = sendText.Replace("\r\n","\n").Split('\n');
           for (int i = 0;i < bufs.Length;i++)
           {
             try
@@ -566,10 +568,10 @@ namespace TwiChaDash
       if (MixerConnected)
       {
         // mixer
-        Proedure_ComeMessase(InputText2.Text,Settings.Default.MixerUserName,sender == null);
+        Proedure_ComeMessase(sendText,Settings.Default.MixerUserName,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
-          var bufs = InputText2.Text.Replace("\r\n","\n").Split('\n');
+          var bufs = sendText.Replace("\r\n","\n").Split('\n');
           for (int i = 0;i < bufs.Length;i++)
           {
             try

@@ -52,6 +52,9 @@ namespace TwiChaDash.Tests
 
             f.Form.Proedure_ComeMessase("hello", "viewer", false);
             Assert.Single(f.Log());
+            // 空行は誰も無視しない (チャンネル ID のない YouTube の自分の投稿)
+            f.Form.Proedure_ComeMessase("thanks", "", true);
+            Assert.Equal(2, f.Log().Count);
         }
 
         [Fact]

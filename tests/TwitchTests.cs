@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
@@ -111,7 +112,7 @@ namespace TwiChaDash.Tests
         }
 
         [Fact]
-        public void SeveralPlatforms_LogsInToEachOneChecked()
+        public void SeveralPlatforms_LogsInToEachOneCheckedAndPostsToEach()
         {
             f.Ui(() =>
             {
@@ -120,12 +121,20 @@ namespace TwiChaDash.Tests
                 multi.SetItemChecked(0, true);
                 multi.SetItemChecked(1, false);
                 multi.SetItemChecked(2, true);
+                f.C<TextBox>("twitchUser").Text = "multiuser";
                 f.C<TextBox>("MixerUserName").Text = "multiuser";
                 f.C<TextBox>("MixerAccessKey").Text = "token";
             });
             f.Click("IRCLogin");
-            Assert.True(FormFixture.WaitFor(() => f.C<bool>("twitchConnected") && f.C<bool>("MixerConnected")));
+            Assert.True(FormFixture.WaitFor(() => f.C<bool>("twitchConnected") && f.C<bool>("MixerConnected") && f.C<TwitchIrcClient>("twichClient").Channels.Count == 1));
             Assert.False(f.C<bool>("YoutubeConnected"));
+            using (var viewer = new Viewer("viewer2", "#mychannel"))
+            {
+                f.Ui(() => f.C<TextBox>("InputText2").Text = "see you");
+                f.Click("GoSendText", f.C<Button>("GoSendText"));
+                Assert.Contains(":multiuser!", viewer.WaitFor("PRIVMSG #mychannel :see you"));
+                Assert.True(FormFixture.WaitFor(() => FormFixture.StandInCall(HttpMethod.Get, "mixer/posts?channel=multiuser").Contains("see you")));
+            }
             f.Ui(() => f.C<ComboBox>("selectPlatform").SelectedIndex = 0);
         }
     }

@@ -18,7 +18,7 @@ namespace TwiChaDash
         {
             // 無視するユーザーとコマンド
             var separators = new[] { '\r', '\n', ',' };
-            if (Settings.Default.IgnoredUser.Split(separators).Any(u => string.Equals(u.Trim(), UserName, StringComparison.OrdinalIgnoreCase)))
+            if (Settings.Default.IgnoredUser.Split(separators).Any(u => u.Trim().Length > 0 && string.Equals(u.Trim(), UserName, StringComparison.OrdinalIgnoreCase)))
             {
                 return;
             }

@@ -410,15 +410,18 @@ namespace TwiChaDash
 
             if (DebugTestMode.Checked) { return; }
 
+            // 各サイトの送信で入力欄が消されるので、先に送る文を取っておく
+            var sendText = InputText1.Text;
+
             if (twitchConnected == true)
             {
-                Proedure_ComeMessase(InputText1.Text, twitchUser.Text, sender == null);
+                Proedure_ComeMessase(sendText, twitchUser.Text, sender == null);
 
                 await Task.Run(() =>
                 {
                     this.Invoke(new Action(() =>
                     {
-                        var sendstrs = InputText1.Text.Replace("\r\n", "\n").Split('\n');
+                        var sendstrs = sendText.Replace("\r\n", "\n").Split('\n');
                         for (int i = 0; i < sendstrs.Length; i++)
                         {
                             try
@@ -446,14 +449,14 @@ namespace TwiChaDash
             {
                 if (SelectInputMode.SelectedIndex == 0) { return; }
 
-                Proedure_ComeMessase(InputText1.Text, Properties.Settings.Default.YoutubeUserName, sender == null);
+                Proedure_ComeMessase(sendText, Properties.Settings.Default.YoutubeUserName, sender == null);
 
                 await Task.Run(() =>
                 {
                     this.Invoke(new Action(() =>
                     {
 
-                        var sendstrs = InputText1.Text.Replace("\r\n", "\n").Split('\n');
+                        var sendstrs = sendText.Replace("\r\n", "\n").Split('\n');
                         for (int i = 0; i < sendstrs.Length; i++)
                         {
                             try
@@ -487,14 +490,14 @@ namespace TwiChaDash
 
             if (MixerConnected == true)
             {
-                Proedure_ComeMessase(InputText1.Text, Properties.Settings.Default.MixerUserName, sender == null);
+                Proedure_ComeMessase(sendText, Properties.Settings.Default.MixerUserName, sender == null);
 
                 await Task.Run(() =>
                 {
                     this.Invoke(new Action(() =>
                     {
 
-                        var sendstrs = InputText1.Text.Replace("\r\n", "\n").Split('\n');
+                        var sendstrs = sendText.Replace("\r\n", "\n").Split('\n');
                         for (int i = 0; i < sendstrs.Length; i++)
                         {
                             try
