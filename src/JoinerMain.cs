@@ -99,7 +99,7 @@ namespace TwiChaDash
            {
              try
              {
-               DBLock.TryEnterWriteLock(1000);
+               DBLock.EnterWriteLock();
 
                if (ChatDataList.Count >= Settings.Default.MaxViewLine)
                {
@@ -157,7 +157,7 @@ namespace TwiChaDash
          {
            try
            {
-                 DBLock.TryEnterWriteLock(1000);
+                 DBLock.EnterWriteLock();
                  DataRow[] dataRowArray = dataSet1.Tables["Room"].AsEnumerable().Where(row => row.Field<string>("ID") == _SourceName).ToArray();
              if (dataRowArray.Length > 0)
              {
@@ -329,7 +329,10 @@ namespace TwiChaDash
         var fn = RoomDataPath();
         dataSet1.WriteXml(fn,XmlWriteMode.WriteSchema);
       }
-      catch (Exception ex) { }
+      catch (Exception ex)
+      {
+        StatusText.Text = Resources.MSG_ROOMDATA_SAVEERR + ":" + ex.Message;
+      }
       AnanlyzePanel.Enabled = false;
     }
 
@@ -517,7 +520,7 @@ namespace TwiChaDash
 
           waitTrans.Set();
         }
-        ))).ConfigureAwait(false);
+        )));
       }
       if (YoutubeConnected)
       {
@@ -563,7 +566,7 @@ namespace TwiChaDash
 
           waitTrans.Set();
         }
-        ))).ConfigureAwait(false);
+        )));
       }
       if (MixerConnected)
       {
@@ -595,7 +598,7 @@ namespace TwiChaDash
 
           waitTrans.Set();
         }
-        ))).ConfigureAwait(false);
+        )));
       }
     }
 

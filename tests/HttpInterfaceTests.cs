@@ -1,5 +1,6 @@
 using System;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -31,7 +32,12 @@ namespace TwiChaDash.Tests
         [Fact]
         public void Interface_TranslatesListsTheLogAndAnswersThePage()
         {
-            Assert.Equal("ok", Get(18181, "post2?text=" + Uri.EscapeDataString("こんにちは友達")));
+            var page = Get(18181, "");
+            Assert.Contains("post2", page);
+            // ページの合言葉のない投稿 (ほかのページからの GET) は受けない
+            Assert.NotEqual("ok", Get(18181, "post2?text=" + Uri.EscapeDataString("おはよう")));
+            var token = Regex.Match(page, "token=(\\w+)").Groups[1].Value;
+            Assert.Equal("ok", Get(18181, $"post2?token={token}&text=" + Uri.EscapeDataString("こんにちは友達")));
             Assert.Equal("hello friend", f.Ui(() => f.C<TextBox>("InputText2").Text));
 
             f.ShowLog();
@@ -39,8 +45,6 @@ namespace TwiChaDash.Tests
             var item = JArray.Parse(Get(18181, "get"))[0];
             Assert.Equal("viewer", (string)item["ID"]);
             Assert.Contains("良いゲーム", (string)item["Text"]);
-
-            Assert.Contains("post2", Get(18181, ""));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Windows.Forms;
 using TwiChaDash.Properties;
 using Xunit;
@@ -36,6 +37,25 @@ namespace TwiChaDash.Tests
             f.Form.Proedure_ComeMessase("good game", "viewer1", false);
             Assert.Equal(2, f.RoomRow("viewer1")["Count"]);
             Assert.Equal(2, f.Log().Count);
+        }
+
+        [Fact]
+        public void Message_WaitsWhileAnotherThreadHoldsTheViewerList()
+        {
+            var held = new ManualResetEventSlim();
+            var holder = new Thread(() =>
+            {
+                f.Form.DBLock.EnterWriteLock();
+                held.Set();
+                Thread.Sleep(1500);
+                f.Form.DBLock.ExitWriteLock();
+            });
+            holder.Start();
+            held.Wait();
+            f.Form.Proedure_ComeMessase("hello", "viewer1", false);
+            holder.Join();
+            Assert.Single(f.Log());
+            Assert.Equal(1, f.RoomRow("viewer1")["Count"]);
         }
 
         [Fact]

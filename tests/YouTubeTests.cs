@@ -72,15 +72,24 @@ namespace TwiChaDash.Tests
         [Fact]
         public void SpentQuota_IsShownAndLogsOut()
         {
-            string answer;
-            do
+            int quota = 0;
+            while (!FormFixture.StandInCall(HttpMethod.Get, "youtube/v3/videos?part=id&id=x&key=spent").Contains("quotaExceeded"))
             {
-                answer = FormFixture.StandInCall(HttpMethod.Get, "youtube/v3/videos?part=id&id=x&key=spent");
+                quota++;
             }
-            while (!answer.Contains("quotaExceeded"));
 
             Login(1, "spent", "vid2");
             Assert.True(FormFixture.WaitFor(() => f.Ui(() => f.C<ToolStripStatusLabel>("StatusText").Text) == Resources.MSG_YOUTUBE_QUOTA));
+            Assert.False(f.C<bool>("YoutubeConnected"));
+            Assert.True(f.Ui(() => f.C<Button>("IRCLogin").Enabled));
+
+            // ログインには足りて、読み取りの途中で尽きるとき
+            for (int i = 1; i < quota; i++)
+            {
+                FormFixture.StandInCall(HttpMethod.Get, "youtube/v3/videos?part=id&id=x&key=polling");
+            }
+            Login(1, "polling", "vid2");
+            Assert.True(FormFixture.WaitFor(() => f.Ui(() => f.C<ToolStripStatusLabel>("StatusText").Text).StartsWith(Resources.MSG_YOUTUBE_ERROR)));
             Assert.False(f.C<bool>("YoutubeConnected"));
             Assert.True(f.Ui(() => f.C<Button>("IRCLogin").Enabled));
         }

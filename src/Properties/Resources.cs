@@ -7,9 +7,14 @@ namespace TwiChaDash.Properties
         public static string MSG_LoginError => "既にログインしています。先にログアウトしてください。";
         public static string MSG_MIXER_CONNECTED => "Mixer に接続しました";
         public static string MSG_TWITCH_CONNECTED => "Twitch に接続しました";
+        public static string MSG_MIXER_ERROR => "Mixer に接続できません";
+        public static string MSG_YOUTUBE_ERROR => "YouTube に接続できません";
         public static string MSG_YOUTUBE_QUOTA => "YouTube API の割り当て (quota) を使い切りました";
         public static string MSG_PY_LOADOK => "カスタムアプリを読み込みました";
         public static string MSG_PY_LOADERR => "カスタムアプリを読み込めません";
+        public static string MSG_HTTP_ERROR => "HTTP インターフェースを開始できません";
+        public static string MSG_ROOMDATA_SAVEERR => "ユーザー一覧を保存できません";
+        public static string MSG_ROOMDATA_UPDATEERR => "ユーザー一覧を更新できません";
         public static string MSG_ADD_USERID => "追加するユーザー ID";
 
         public static string HTML_SENDHOME => @"<!DOCTYPE html>
@@ -21,7 +26,7 @@ namespace TwiChaDash.Properties
 <script>
 function send(path) {
   var box = document.getElementById('text');
-  fetch('/' + path + '?text=' + encodeURIComponent(box.value));
+  fetch('/' + path + '?token={token}&text=' + encodeURIComponent(box.value));
   box.value = '';
 }
 </script>

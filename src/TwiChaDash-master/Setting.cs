@@ -470,15 +470,13 @@ namespace TwiChaDash
                 if (((TextBox)sender).Text.ToLower().IndexOf("http") >= 0 && ((TextBox)sender).Text.ToLower().IndexOf("youtube") >= 0)
                 {
                     string t = ((TextBox)sender).Text;
-                    if (t.IndexOf("?") > 0)
+                    if (t.IndexOf("?") > 0 && t.IndexOf("v=") > 0)
                     {
+                        // v= の後ろの次の & まで
+                        t = t.Substring(t.IndexOf("v=") + 2);
                         if (t.IndexOf("&") > 0)
                         {
-                            t = t.Substring(t.IndexOf("v=") + 2, t.IndexOf("&") - (t.IndexOf("v=") + 2));
-                        }
-                        else
-                        {
-                            t = t.Substring(t.IndexOf("v=") + 2);
+                            t = t.Substring(0, t.IndexOf("&"));
                         }
                         ((TextBox)sender).Text = t.Trim();
                     }

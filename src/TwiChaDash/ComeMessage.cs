@@ -62,7 +62,7 @@ namespace TwiChaDash
 
                 try
                 {
-                    DBLock.TryEnterWriteLock(1000);
+                    DBLock.EnterWriteLock();
                     var room = dataSet1.Tables["Room"];
                     if (Settings.Default.ReplaceMention)
                     {
@@ -99,7 +99,10 @@ namespace TwiChaDash
                     }
                     row.AcceptChanges();
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    StatusText.Text = Resources.MSG_ROOMDATA_UPDATEERR + ":" + ex.Message;
+                }
                 finally
                 {
                     DBLock.ExitWriteLock();
@@ -108,7 +111,7 @@ namespace TwiChaDash
             }));
 
             // 配信者の言語へ翻訳
-            var (lang, engine) = SelectEngine(LangList1.SelectedIndex, LangList2.SelectedIndex);
+            var (lang, engine) = ((string, int))Invoke(new Func<(string, int)>(() => SelectEngine(LangList1.SelectedIndex, LangList2.SelectedIndex)));
             string trans = Message;
             string detected = lang;
             if (!(Settings.Default.NoTranslate_withHiragana && Regex.IsMatch(Message, @"\p{IsHiragana}")))

@@ -68,6 +68,8 @@ namespace TwiChaDash
 
 		private object PythonFunction;
 		public HttpServer.HttpListener WebServer_Inner;
+		// HTTP インターフェースのページからの投稿だけを受けるための、起動ごとの合言葉
+		private readonly string WebServer_Token = Guid.NewGuid().ToString("N");
 		private HttpClient netclient;
 		private ScriptEngine pythonRuntime = Python.CreateEngine();
 
@@ -413,6 +415,7 @@ namespace TwiChaDash
 			{
 
 				String name = MixerUserName.Text;
+				String accessKey = MixerAccessKey.Text;
 				if (name.StartsWith("@"))
 				{
 					name = name.Remove(0, 1);
@@ -454,14 +457,18 @@ namespace TwiChaDash
 					}
 
 
-					if (userid == "") return;
+					if (userid == "")
+					{
+						this.Invoke(new Action(() => { StatusText.Text = Properties.Resources.MSG_MIXER_ERROR; }));
+						return;
+					}
 
 					mixer = new MixerClient(Settings.Default.MixerApiUri);
 
 
 					mixer.ChatMessage += Mixer_ChatMessage;
 
-					var isSucess = await mixer.InitAsync(new Channel() { Id = int.Parse(userid) }, MixerAccessKey.Text);
+					var isSucess = await mixer.InitAsync(new Channel() { Id = int.Parse(userid) }, accessKey);
 					if (isSucess)
 					{
 						try
@@ -473,8 +480,9 @@ namespace TwiChaDash
 							MixerConnected = true;
 
 						}
-						catch (Exception)
+						catch (Exception ex)
 						{
+							this.Invoke(new Action(() => { StatusText.Text = Properties.Resources.MSG_MIXER_ERROR + ":" + ex.Message; }));
 							try
 							{
 								await mixer.DisconnectAsync();
@@ -607,6 +615,13 @@ namespace TwiChaDash
 				}
 				catch (Exception e4)
 				{
+					// 接続したままにせず、理由を出す
+					YoutubeConnected = false;
+					if (selectPlatform.SelectedIndex == (int)CommunicationMode.Youtube)
+					{
+						IRCLogout_Click(null, null);
+					}
+					StatusText.Text = Resources.MSG_YOUTUBE_ERROR + ":" + e4.Message;
 				}
 
 			}
@@ -639,7 +654,7 @@ namespace TwiChaDash
 			client.LocalUser.JoinedChannel += IrcClient_LocalUser_JoinedChannel;
 
 			client.LocalUser.LeftChannel += IrcClient_LocalUser_LeftChannel;
-			client.Channels.Join("#" + twitchJoinCh.Text);
+			client.Channels.Join("#" + (string)this.Invoke(new Func<string>(() => twitchJoinCh.Text)));
 		}
 
 		private void IrcClient_LocalUser_LeftChannel(object sender, IrcChannelEventArgs e)

@@ -442,7 +442,7 @@ namespace TwiChaDash
                             OldLangSelect = -1;
                         }
                     }));
-                }).ConfigureAwait(false);
+                });
             }
 
             if (YoutubeConnected == true)
@@ -485,7 +485,7 @@ namespace TwiChaDash
                             OldLangSelect = -1;
                         }
                     }));
-                }).ConfigureAwait(false);
+                });
             }
 
             if (MixerConnected == true)
@@ -519,7 +519,7 @@ namespace TwiChaDash
                         }
                         waitTrans.Set();
                     }));
-                }).ConfigureAwait(false);
+                });
             }
 
         }

@@ -35,7 +35,9 @@ namespace TwiChaDash
         {
             try
             {
-                return Task.Run(() => TranslateAsync(engine, text, from, to)).Result;
+                // API キーなどの欄は UI スレッドで読んでおく
+                var keys = (Dictionary<Control, string>)Invoke(new Func<Dictionary<Control, string>>(() => new Control[] { ChangeAPIKey_Google, ChangeAPIKey_MS, SelectAzureRegion, ChangeAPIKey_DeepL, ChangeAPIInst_Watson, ChangeAPIKey_Watson }.ToDictionary(c => c, c => c.Text)));
+                return Task.Run(() => TranslateAsync(engine, text, from, to, keys)).Result;
             }
             catch (Exception ex)
             {
@@ -45,7 +47,7 @@ namespace TwiChaDash
             }
         }
 
-        private async Task<(string, string)> TranslateAsync(int engine, string text, string from, string to)
+        private async Task<(string, string)> TranslateAsync(int engine, string text, string from, string to, Dictionary<Control, string> keys)
         {
             bool known = !string.IsNullOrEmpty(from) && from != "*";
             JToken res;
@@ -56,7 +58,7 @@ namespace TwiChaDash
                     return (string.Concat(res[0].Select(t => (string)t[0])), (string)res[2]);
 
                 case 1: // Google Cloud
-                    var google = new Dictionary<string, string> { ["key"] = ChangeAPIKey_Google.Text, ["q"] = text, ["target"] = to, ["format"] = "text" };
+                    var google = new Dictionary<string, string> { ["key"] = keys[ChangeAPIKey_Google], ["q"] = text, ["target"] = to, ["format"] = "text" };
                     if (known)
                     {
                         google["source"] = from;
@@ -68,13 +70,13 @@ namespace TwiChaDash
                     var body = new StringContent(new JArray(new JObject { ["Text"] = text }).ToString(), Encoding.UTF8, "application/json");
                     res = (await Request(HttpMethod.Post, $"{Settings.Default.MsTransUri}translate?api-version=3.0&to={to}" + (known ? "&from=" + from : ""), body, req =>
                     {
-                        req.Headers.Add("Ocp-Apim-Subscription-Key", ChangeAPIKey_MS.Text);
-                        req.Headers.Add("Ocp-Apim-Subscription-Region", SelectAzureRegion.Text);
+                        req.Headers.Add("Ocp-Apim-Subscription-Key", keys[ChangeAPIKey_MS]);
+                        req.Headers.Add("Ocp-Apim-Subscription-Region", keys[SelectAzureRegion]);
                     }))[0];
                     return ((string)res["translations"][0]["text"], (string)res["detectedLanguage"]?["language"] ?? from);
 
                 case 3: // DeepL
-                    var deepl = new Dictionary<string, string> { ["auth_key"] = ChangeAPIKey_DeepL.Text, ["text"] = text, ["target_lang"] = to };
+                    var deepl = new Dictionary<string, string> { ["auth_key"] = keys[ChangeAPIKey_DeepL], ["text"] = text, ["target_lang"] = to };
                     if (known)
                     {
                         deepl["source_lang"] = from;
@@ -88,9 +90,9 @@ namespace TwiChaDash
                     {
                         watson["source"] = from;
                     }
-                    res = await Request(HttpMethod.Post, ChangeAPIInst_Watson.Text.TrimEnd('/') + "/v3/translate?version=2018-05-01", new StringContent(watson.ToString(), Encoding.UTF8, "application/json"), req =>
+                    res = await Request(HttpMethod.Post, keys[ChangeAPIInst_Watson].TrimEnd('/') + "/v3/translate?version=2018-05-01", new StringContent(watson.ToString(), Encoding.UTF8, "application/json"), req =>
                     {
-                        req.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("apikey:" + ChangeAPIKey_Watson.Text)));
+                        req.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("apikey:" + keys[ChangeAPIKey_Watson])));
                     });
                     return ((string)res["translations"][0]["translation"], (string)res["detected_language"] ?? from);
 

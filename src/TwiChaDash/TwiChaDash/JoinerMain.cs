@@ -147,7 +147,12 @@ namespace TwiChaDash
                     WebServer_Inner.Start(5);
                 }
             }
-            catch (Exception){ }
+            catch (Exception ex)
+            {
+                // 開始できなければ使わない設定に戻す
+                HttpInterface.Checked = false;
+                StatusText.Text = Properties.Resources.MSG_HTTP_ERROR + ":" + ex.Message;
+            }
             if (!isLoaded)
             {
                 return;
@@ -171,10 +176,15 @@ namespace TwiChaDash
                 {
                     res.ContentType.Value = "text/html; charset=utf-8";
                     var writer = new System.IO.StreamWriter(res.Body) { AutoFlush = true };
-                    writer.Write(Properties.Resources.HTML_SENDHOME);
+                    writer.Write(Properties.Resources.HTML_SENDHOME.Replace("{token}", WebServer_Token));
                     writer.Flush();
                 }
                 path = System.Text.RegularExpressions.Regex.Replace(path, @"(/|\.\./|\.\.\\)", "");
+                // 投稿は合言葉を知っているこのページからだけ (ほかのページからの GET では送らない)
+                if ((path == "post1" || path == "post2") && System.Web.HttpUtility.ParseQueryString(req.Uri.Query)["token"] != WebServer_Token)
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 if (path == "post1")
                 {
                     res.ContentType.Value = "text/html; charset=utf-8";
@@ -406,7 +416,7 @@ namespace TwiChaDash
                 if (MixerAccessKey.Text.ToLower().IndexOf("http") >= 0 && MixerAccessKey.Text.ToLower().IndexOf("dev.mixer.com") >= 0)
                 {
                     string accessToken = MixerAccessKey.Text;
-                    accessToken = accessToken.Substring(accessToken.IndexOf("access_token=") + 13);
+                    accessToken = (accessToken.IndexOf("access_token=") >= 0) ? accessToken.Substring(accessToken.IndexOf("access_token=") + 13) : "";
                     if (accessToken.IndexOf("&") > 0)
                     {
                         accessToken = (accessToken.IndexOf("&") > 0) ? accessToken.Substring(0, accessToken.IndexOf("&")) : "";
