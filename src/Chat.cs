@@ -280,18 +280,18 @@ namespace TwiChaDash
         {
           try
           {
-            twichClient.SendRawMessage("/PART #" + twitchJoinCh.Text);
+            twitchClient.SendRawMessage("/PART #" + twitchJoinCh.Text);
           }
           catch (Exception ex) { }
         }
-        if (twichClient != null)
+        if (twitchClient != null)
           try
           {
-            twichClient?.Disconnect();
-            twichClient?.Dispose();
+            twitchClient?.Disconnect();
+            twitchClient?.Dispose();
           }
           catch (Exception ex) { }
-        twichClient = null;
+        twitchClient = null;
         if (mixer != null)
         {
           try
@@ -493,7 +493,7 @@ namespace TwiChaDash
       var sendText = InputText2.Text;
       if (twitchConnected)
       {
-        Proedure_ComeMessase(sendText,twitchUser.Text,sender == null);
+        Procedure_ComeMessage(sendText,twitchUser.Text,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
           var bufs = sendText.Replace("\r\n","\n").Split('\n');
@@ -503,7 +503,7 @@ namespace TwiChaDash
             {
               if (bufs[i].TrimEnd().Length > 0)
               {
-                twichClient.LocalUser.SendMessage(twichClient.Channels[0].Name,bufs[i].TrimEnd());
+                twitchClient.LocalUser.SendMessage(twitchClient.Channels[0].Name,bufs[i].TrimEnd());
               }
             }
             catch { }
@@ -530,7 +530,7 @@ namespace TwiChaDash
           return;
         }
         // youtube
-        Proedure_ComeMessase(sendText,Settings.Default.YoutubeUserName,sender == null);
+        Procedure_ComeMessage(sendText,Settings.Default.YoutubeUserName,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
           var bufs = sendText.Replace("\r\n","\n").Split('\n');
@@ -571,7 +571,7 @@ namespace TwiChaDash
       if (MixerConnected)
       {
         // mixer
-        Proedure_ComeMessase(sendText,Settings.Default.MixerUserName,sender == null);
+        Procedure_ComeMessage(sendText,Settings.Default.MixerUserName,sender == null);
         await Task.Run(() => Invoke(new Action(() =>
         {
           var bufs = sendText.Replace("\r\n","\n").Split('\n');
@@ -692,7 +692,7 @@ namespace TwiChaDash
 
         Settings.Default.BouyoumiMethod = BouyoumiMethod.SelectedIndex;
 
-        Settings.Default.AllViewMode = mnu_AlｌViewMode.Checked;
+        Settings.Default.AllViewMode = mnu_AllViewMode.Checked;
         Settings.Default.ReplaceMention = ReplaceMention.Checked;
 
         Settings.Default.selectPlatform = selectPlatform.SelectedIndex;

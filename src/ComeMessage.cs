@@ -14,7 +14,7 @@ namespace TwiChaDash
         /// チャットの発言を受けて、ログ表示・ユーザー一覧・読み上げへ渡す
         /// </summary>
         /// <param name="isSelfPost">このプログラムが自分で送った発言 (カスタムアプリへは戻さない)</param>
-        public void Proedure_ComeMessase(string Message, string UserName, bool isSelfPost)
+        public void Procedure_ComeMessage(string Message, string UserName, bool isSelfPost)
         {
             // 無視するユーザーとコマンド
             var separators = new[] { '\r', '\n', ',' };

@@ -85,7 +85,7 @@ namespace TwiChaDash
             ListMenu = new ContextMenuStrip(components);
             SelectFont = new ToolStripMenuItem("フォント");
             toolStripMenuItem1 = new ToolStripSeparator();
-            mnu_AlｌViewMode = new ToolStripMenuItem("ログだけ表示") { CheckOnClick = true };
+            mnu_AllViewMode = new ToolStripMenuItem("ログだけ表示") { CheckOnClick = true };
             toolStripMenuItem2 = new ToolStripSeparator();
             mnu_BackColor_odd = new ToolStripMenuItem("背景色 (奇数行)");
             mnu_BackColor_even = new ToolStripMenuItem("背景色 (偶数行)");
@@ -100,7 +100,7 @@ namespace TwiChaDash
             DisplayedTranslatedText = CheckItem(new ToolStripMenuItem(), "翻訳文を表示");
             toolStripMenuItem4 = new ToolStripSeparator();
             mnu_ListFont = new ToolStripMenuItem("ログのフォント");
-            ListMenu.Items.AddRange(new ToolStripItem[] { SelectFont, toolStripMenuItem1, mnu_AlｌViewMode, toolStripMenuItem2, mnu_BackColor_odd, mnu_BackColor_even, mnu_ForeColor, mnu_TransColor, toolStripMenuItem3, mnu_ShowID, mnu_ShowName, mnu_ShowTime, mnu_ShowLang, DisplayedOriginalText, DisplayedTranslatedText, toolStripMenuItem4, mnu_ListFont });
+            ListMenu.Items.AddRange(new ToolStripItem[] { SelectFont, toolStripMenuItem1, mnu_AllViewMode, toolStripMenuItem2, mnu_BackColor_odd, mnu_BackColor_even, mnu_ForeColor, mnu_TransColor, toolStripMenuItem3, mnu_ShowID, mnu_ShowName, mnu_ShowTime, mnu_ShowLang, DisplayedOriginalText, DisplayedTranslatedText, toolStripMenuItem4, mnu_ListFont });
             ListItem = new ContextMenuStrip(components);
             tsID = CheckItem(new ToolStripMenuItem(), "ID");
             tsLastDate = CheckItem(new ToolStripMenuItem(), "最終発言");
@@ -443,7 +443,7 @@ namespace TwiChaDash
             SelectFont.Click += SelectFont_Click;
             mnu_ListFont.Click += SelectFont_Click;
             mnu_Font_Text.Click += SelectFont_Click;
-            mnu_AlｌViewMode.Click += mnu_AlｌViewMode_Click;
+            mnu_AllViewMode.Click += mnu_AllViewMode_Click;
             mnu_BackColor_odd.Click += mnu_BackColor_odd_Click;
             mnu_BackColor_even.Click += mnu_BackColor_odd_Click;
             mnu_ForeColor.Click += mnu_BackColor_odd_Click;

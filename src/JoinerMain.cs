@@ -50,7 +50,7 @@ namespace TwiChaDash
 		public SynchronizedCollection<string> CustomDic = new SynchronizedCollection<string>();
 
 		private string Data_Path = "";
-		public TwitchIrcClient twichClient;
+		public TwitchIrcClient twitchClient;
 		private bool isLoaded;
 		public static bool twitchConnected;
 		public static bool YoutubeConnected;
@@ -221,7 +221,7 @@ namespace TwiChaDash
 		private DataGridView ChatLog;
 		private DataGridViewTextBoxColumn Log;
 		private ToolStripSeparator toolStripMenuItem1;
-		private ToolStripMenuItem mnu_AlｌViewMode;
+		private ToolStripMenuItem mnu_AllViewMode;
 		private ToolStripSeparator toolStripMenuItem2;
 		private ToolStripMenuItem mnu_BackColor_odd;
 		private ToolStripMenuItem mnu_BackColor_even;
@@ -443,8 +443,8 @@ namespace TwiChaDash
 							{
 
 								response.EnsureSuccessStatusCode();
-								var rulz = JArray.Parse(await response.Content.ReadAsStringAsync());
-								userid = rulz[0]["id"].ToString();
+								var users = JArray.Parse(await response.Content.ReadAsStringAsync());
+								userid = users[0]["id"].ToString();
 							}
 
 							break;
@@ -468,8 +468,8 @@ namespace TwiChaDash
 
 					mixer.ChatMessage += Mixer_ChatMessage;
 
-					var isSucess = await mixer.InitAsync(new Channel() { Id = int.Parse(userid) }, accessKey);
-					if (isSucess)
+					var isSuccess = await mixer.InitAsync(new Channel() { Id = int.Parse(userid) }, accessKey);
+					if (isSuccess)
 					{
 						try
 						{
@@ -500,12 +500,12 @@ namespace TwiChaDash
 			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Twitch || multi && PFSelected(0))
 			{
 
-				twichClient = new TwitchIrcClient();
-				twichClient.FloodPreventer = new IrcDotNet.IrcStandardFloodPreventer(4, 2000);
+				twitchClient = new TwitchIrcClient();
+				twitchClient.FloodPreventer = new IrcDotNet.IrcStandardFloodPreventer(4, 2000);
 
-				twichClient.Registered += new EventHandler(IrcClient_Registered);
-				twichClient.Connected += IrcClient_Connected;
-				twichClient.Disconnected += IrcClient_Disconnected;
+				twitchClient.Registered += new EventHandler(IrcClient_Registered);
+				twitchClient.Connected += IrcClient_Connected;
+				twitchClient.Disconnected += IrcClient_Disconnected;
 
 				IrcUserRegistrationInfo registrationInfo = new IrcUserRegistrationInfo();
 
@@ -514,7 +514,7 @@ namespace TwiChaDash
 				registrationInfo.Password = twitchPassword.Text;
 
 
-				twichClient.Connect(twitchServer.Text, (int)twitchPort.Value, registrationInfo);
+				twitchClient.Connect(twitchServer.Text, (int)twitchPort.Value, registrationInfo);
 
 			}
 
@@ -590,7 +590,7 @@ namespace TwiChaDash
 									{
 										mess = mess.Remove(0, 1);
 									}
-									Proedure_ComeMessase(mess, message.AuthorDetails.DisplayName.Trim(), false);
+									Procedure_ComeMessage(mess, message.AuthorDetails.DisplayName.Trim(), false);
 								}
 
 								liveChatMessageListRequest.PageToken = liveChatMessageResponse.NextPageToken;
@@ -634,7 +634,7 @@ namespace TwiChaDash
 		{
 
 
-			Proedure_ComeMessase(e.Message.Trim(), e.UserName.Trim(), false);
+			Procedure_ComeMessage(e.Message.Trim(), e.UserName.Trim(), false);
 
 
 
@@ -694,7 +694,7 @@ namespace TwiChaDash
 
 			if ((e.Source is IrcUser) != false)
 			{
-				Proedure_ComeMessase(e.Text.Trim(), e.Source.Name, false);
+				Procedure_ComeMessage(e.Text.Trim(), e.Source.Name, false);
 
 
 			}

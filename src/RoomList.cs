@@ -415,7 +415,7 @@ namespace TwiChaDash
 
             if (twitchConnected == true)
             {
-                Proedure_ComeMessase(sendText, twitchUser.Text, sender == null);
+                Procedure_ComeMessage(sendText, twitchUser.Text, sender == null);
 
                 await Task.Run(() =>
                 {
@@ -428,7 +428,7 @@ namespace TwiChaDash
                             {
                                 if (sendstrs[i].TrimEnd().Length > 0)
                                 {
-                                    twichClient.LocalUser.SendMessage(twichClient.Channels[0].Name, sendstrs[i].TrimEnd());
+                                    twitchClient.LocalUser.SendMessage(twitchClient.Channels[0].Name, sendstrs[i].TrimEnd());
                                 }
                             }
                             catch { }
@@ -449,7 +449,7 @@ namespace TwiChaDash
             {
                 if (SelectInputMode.SelectedIndex == 0) { return; }
 
-                Proedure_ComeMessase(sendText, Properties.Settings.Default.YoutubeUserName, sender == null);
+                Procedure_ComeMessage(sendText, Properties.Settings.Default.YoutubeUserName, sender == null);
 
                 await Task.Run(() =>
                 {
@@ -490,7 +490,7 @@ namespace TwiChaDash
 
             if (MixerConnected == true)
             {
-                Proedure_ComeMessase(sendText, Properties.Settings.Default.MixerUserName, sender == null);
+                Procedure_ComeMessage(sendText, Properties.Settings.Default.MixerUserName, sender == null);
 
                 await Task.Run(() =>
                 {
@@ -720,12 +720,12 @@ namespace TwiChaDash
         {
         }
 
-        private void mnu_AlｌViewMode_Click(object sender, EventArgs e)
+        private void mnu_AllViewMode_Click(object sender, EventArgs e)
         {
-            Properties.Settings.Default.AllViewMode = mnu_AlｌViewMode.Checked;
+            Properties.Settings.Default.AllViewMode = mnu_AllViewMode.Checked;
             Properties.Settings.Default.Save();
 
-            if (mnu_AlｌViewMode.Checked)
+            if (mnu_AllViewMode.Checked)
             {
                 MainTab.Alignment = TabAlignment.Bottom;
                 AnanlyzePanel.Visible = false;

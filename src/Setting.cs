@@ -93,7 +93,7 @@ namespace TwiChaDash
                 tsNickname2.Checked = TwiChaDash.Properties.Settings.Default.tsNickname2;
                 tsCalc.Checked = TwiChaDash.Properties.Settings.Default.tsCalc;
                 BouyoumiMethod.SelectedIndex = TwiChaDash.Properties.Settings.Default.BouyoumiMethod;
-                mnu_AlｌViewMode.Checked = TwiChaDash.Properties.Settings.Default.AllViewMode;
+                mnu_AllViewMode.Checked = TwiChaDash.Properties.Settings.Default.AllViewMode;
                 ChatLog.ForeColor = TwiChaDash.Properties.Settings.Default.ForeColor_ChatLog;
                 ReplaceMention.Checked = TwiChaDash.Properties.Settings.Default.ReplaceMention;
                 SendBoyomichan.Checked = TwiChaDash.Properties.Settings.Default.SendBoyomichan;

@@ -41,7 +41,7 @@ namespace TwiChaDash.Tests
             Assert.Equal("hello friend", f.Ui(() => f.C<TextBox>("InputText2").Text));
 
             f.ShowLog();
-            f.Form.Proedure_ComeMessase("good game", "viewer", false);
+            f.Form.Procedure_ComeMessage("good game", "viewer", false);
             var item = JArray.Parse(Get(18181, "get"))[0];
             Assert.Equal("viewer", (string)item["ID"]);
             Assert.Contains("良いゲーム", (string)item["Text"]);

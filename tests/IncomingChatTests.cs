@@ -27,14 +27,14 @@ namespace TwiChaDash.Tests
         [Fact]
         public void Message_IsShownTranslatedAndCountedInTheViewerList()
         {
-            f.Form.Proedure_ComeMessase("hello friend", "viewer1", false);
+            f.Form.Procedure_ComeMessage("hello friend", "viewer1", false);
             var line = f.Log().Single();
             Assert.Contains("hello friend", line);
             Assert.Contains("こんにちは友達", line);
             Assert.Equal(1, f.RoomRow("viewer1")["Count"]);
             Assert.Equal("●", f.RoomRow("viewer1")["FirstCheck"]);
 
-            f.Form.Proedure_ComeMessase("good game", "viewer1", false);
+            f.Form.Procedure_ComeMessage("good game", "viewer1", false);
             Assert.Equal(2, f.RoomRow("viewer1")["Count"]);
             Assert.Equal(2, f.Log().Count);
         }
@@ -52,7 +52,7 @@ namespace TwiChaDash.Tests
             });
             holder.Start();
             held.Wait();
-            f.Form.Proedure_ComeMessase("hello", "viewer1", false);
+            f.Form.Procedure_ComeMessage("hello", "viewer1", false);
             holder.Join();
             Assert.Single(f.Log());
             Assert.Equal(1, f.RoomRow("viewer1")["Count"]);
@@ -64,16 +64,16 @@ namespace TwiChaDash.Tests
             Text("IgnoredUser", "someone\r\nspam,Bot");
             Check("IgnoreShow_Command", true);
             Text("IgnoreShow_CommandList", "?vote");
-            f.Form.Proedure_ComeMessase("hello", "BOT", false);
-            f.Form.Proedure_ComeMessase("!uptime", "viewer", false);
-            f.Form.Proedure_ComeMessase("?vote 1", "viewer", false);
+            f.Form.Procedure_ComeMessage("hello", "BOT", false);
+            f.Form.Procedure_ComeMessage("!uptime", "viewer", false);
+            f.Form.Procedure_ComeMessage("?vote 1", "viewer", false);
             Assert.Empty(f.Log());
             Assert.Null(f.RoomRow("BOT"));
 
-            f.Form.Proedure_ComeMessase("hello", "viewer", false);
+            f.Form.Procedure_ComeMessage("hello", "viewer", false);
             Assert.Single(f.Log());
             // 空行は誰も無視しない (チャンネル ID のない YouTube の自分の投稿)
-            f.Form.Proedure_ComeMessase("thanks", "", true);
+            f.Form.Procedure_ComeMessage("thanks", "", true);
             Assert.Equal(2, f.Log().Count);
         }
 
@@ -81,18 +81,18 @@ namespace TwiChaDash.Tests
         public void Hiragana_IsNotTranslatedWhenAsked()
         {
             f.Ui(() => f.C<ComboBox>("LangList1").SelectedIndex = 16);
-            f.Form.Proedure_ComeMessase("ありがとう", "viewer", false);
+            f.Form.Procedure_ComeMessage("ありがとう", "viewer", false);
             Assert.Contains("thank you", f.Log().Last());
 
             Check("NoTranslate_withHiragana", true);
-            f.Form.Proedure_ComeMessase("ありがとう", "viewer", false);
+            f.Form.Procedure_ComeMessage("ありがとう", "viewer", false);
             Assert.DoesNotContain("thank you", f.Log().Last());
         }
 
         [Fact]
         public void TagsDictionaryAndMentions_AreReplacedBeforeTranslation()
         {
-            f.Form.Proedure_ComeMessase("hi", "cat_lover", false);
+            f.Form.Procedure_ComeMessage("hi", "cat_lover", false);
             f.Ui(() => f.RoomRow("cat_lover")["Nickname1"] = "Tama");
             Check("IgnoreShow_Tag", true);
             Text("IgnoreShow_TagList", "#ad");
@@ -101,7 +101,7 @@ namespace TwiChaDash.Tests
             File.WriteAllText(dic, "gg,good game\n");
             Text("CustomDicFromFile", dic);
 
-            f.Form.Proedure_ComeMessase("@cat_lover gg #ad", "viewer", false);
+            f.Form.Procedure_ComeMessage("@cat_lover gg #ad", "viewer", false);
             Assert.StartsWith("Tama good game", f.Log().Last().Split('\n')[1]);
             Text("CustomDicFromFile", "");
         }
@@ -110,14 +110,14 @@ namespace TwiChaDash.Tests
         public void AutoCalcWithPattern_TakesTheFirstMatchAndKeepsTheLastOne()
         {
             Check("AutoCalc", true);
-            f.Form.Proedure_ComeMessase("I vote 3", "voter", false);
+            f.Form.Procedure_ComeMessage("I vote 3", "voter", false);
             Assert.Equal("I vote 3", f.RoomRow("voter")["calc"]);
 
             Text("AutoCalcExpText", @"\d+");
             Check("AutoCalcExp", true);
-            f.Form.Proedure_ComeMessase("I vote 3", "voter", false);
+            f.Form.Procedure_ComeMessage("I vote 3", "voter", false);
             Assert.Equal("3", f.RoomRow("voter")["calc"]);
-            f.Form.Proedure_ComeMessase("no number", "voter", false);
+            f.Form.Procedure_ComeMessage("no number", "voter", false);
             Assert.Equal("3", f.RoomRow("voter")["calc"]);
         }
 
@@ -142,11 +142,11 @@ namespace TwiChaDash.Tests
             Check("enableCustomeApp", true);
             Assert.Equal(Resources.MSG_PY_LOADOK, f.Ui(() => f.C<ToolStripStatusLabel>("StatusText").Text));
 
-            f.Form.Proedure_ComeMessase("hello", "friend", false);
+            f.Form.Procedure_ComeMessage("hello", "friend", false);
             Assert.StartsWith("hello friend", f.Log().Last().Split('\n')[1]);
-            f.Form.Proedure_ComeMessase("hello", "friend", true);
+            f.Form.Procedure_ComeMessage("hello", "friend", true);
             Assert.StartsWith("hello\n", f.Log().Last().Split(new[] { '\n' }, 2)[1]);
-            f.Form.Proedure_ComeMessase("boom", "friend", false);
+            f.Form.Procedure_ComeMessage("boom", "friend", false);
             Assert.Contains("boom", f.Ui(() => f.C<TextBox>("PythonErrorLog").Text));
         }
 
@@ -165,7 +165,7 @@ namespace TwiChaDash.Tests
                 f.C<TextBox>("Title_Original").Text = "{0}さん";
             });
             var said = "hello " + method;
-            f.Form.Proedure_ComeMessase(said, "reader", false);
+            f.Form.Procedure_ComeMessage(said, "reader", false);
             Assert.True(FormFixture.WaitFor(() => FormFixture.StandInCall(HttpMethod.Get, "boyomi/heard").Contains("readerさん" + said)));
         }
     }

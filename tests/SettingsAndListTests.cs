@@ -72,8 +72,8 @@ namespace TwiChaDash.Tests
                 ((Button)dialog.AcceptButton).PerformClick();
             });
             Assert.True(FormFixture.WaitFor(() => f.RoomRow("added") != null));
-            f.Form.Proedure_ComeMessase("hi", "a", false);
-            f.Form.Proedure_ComeMessase("hi", "b", false);
+            f.Form.Procedure_ComeMessage("hi", "a", false);
+            f.Form.Procedure_ComeMessage("hi", "b", false);
             Assert.Equal(0, f.RoomRow("added")["Count"]);
 
             f.Click("ResetCounter");
@@ -94,7 +94,7 @@ namespace TwiChaDash.Tests
         {
             foreach (var id in new[] { "back", "ytback", "v1", "v2", "v3", "v4" })
             {
-                f.Form.Proedure_ComeMessase("hi", id, false);
+                f.Form.Procedure_ComeMessage("hi", id, false);
             }
             f.Ui(() =>
             {
@@ -111,7 +111,7 @@ namespace TwiChaDash.Tests
         public void UserMemo_IsKeptInUserDat()
         {
             f.Click("btLoadRoomData");
-            f.Form.Proedure_ComeMessase("hi", "memo_user", false);
+            f.Form.Procedure_ComeMessage("hi", "memo_user", false);
             f.Ui(() => f.Call("ChatData_CellClick", f.C<DataGridView>("ChatData"), new DataGridViewCellEventArgs(0, 0)));
             Assert.True(f.Ui(() => f.C<TextBox>("UserMemoText").Enabled));
             Text("UserMemoText", "likes cats");
@@ -128,7 +128,7 @@ namespace TwiChaDash.Tests
         public void Tally_IsClearedAndTheRegexCheckerComesBack()
         {
             f.Ui(() => f.C<CheckBox>("AutoCalc").Checked = true);
-            f.Form.Proedure_ComeMessase("A", "voter", false);
+            f.Form.Procedure_ComeMessage("A", "voter", false);
             f.Click("AutoCalcDel");
             Assert.Equal("", f.RoomRow("voter")["calc"]);
 
@@ -145,9 +145,9 @@ namespace TwiChaDash.Tests
         [Fact]
         public void LogHeader_FollowsTheDisplayOptions()
         {
-            f.Form.Proedure_ComeMessase("hi", "fan", false);
+            f.Form.Procedure_ComeMessage("hi", "fan", false);
             f.Ui(() => f.RoomRow("fan")["Nickname1"] = "Fanny");
-            f.Form.Proedure_ComeMessase("hello", "fan", false);
+            f.Form.Procedure_ComeMessage("hello", "fan", false);
             Assert.StartsWith("[Fanny(fan)] (", f.Log().Last());
             Assert.Contains(")/en\n", f.Log().Last());
 
@@ -158,7 +158,7 @@ namespace TwiChaDash.Tests
                 f.C<ToolStripMenuItem>("mnu_ShowLang").PerformClick();
                 f.C<ToolStripMenuItem>("DisplayedOriginalText").PerformClick();
             });
-            f.Form.Proedure_ComeMessase("hello", "fan", false);
+            f.Form.Procedure_ComeMessage("hello", "fan", false);
             Assert.Equal("[Fanny] \nこんにちは", f.Log().Last());
 
             f.Ui(() =>
@@ -168,9 +168,9 @@ namespace TwiChaDash.Tests
                 f.C<ToolStripMenuItem>("DisplayedOriginalText").PerformClick();
                 f.C<CheckBox>("IgnoreShow_CompareAB").Checked = true;
             });
-            f.Form.Proedure_ComeMessase("hello", "fan", false);
+            f.Form.Procedure_ComeMessage("hello", "fan", false);
             Assert.StartsWith("[fan] \nhello\n", f.Log().Last());
-            f.Form.Proedure_ComeMessase("ありがとう", "fan", false);
+            f.Form.Procedure_ComeMessage("ありがとう", "fan", false);
             Assert.Equal("[fan] \nありがとう", f.Log().Last());
         }
 
@@ -180,7 +180,7 @@ namespace TwiChaDash.Tests
             f.Ui(() => f.C<NumericUpDown>("MaxViewLine").Value = 3);
             foreach (var word in new[] { "cat", "dog", "game", "music" })
             {
-                f.Form.Proedure_ComeMessase(word, "fan", false);
+                f.Form.Procedure_ComeMessage(word, "fan", false);
             }
             var log = f.Log();
             Assert.Equal(3, log.Count);
@@ -194,7 +194,7 @@ namespace TwiChaDash.Tests
         [Fact]
         public void ClickOnALine_AnswersItsUserAndDoubleClickSwitchesTheLanguage()
         {
-            f.Form.Proedure_ComeMessase("안녕", "korean_fan", false);
+            f.Form.Procedure_ComeMessage("안녕", "korean_fan", false);
             f.Ui(() =>
             {
                 var log = f.C<DataGridView>("ChatLog");
@@ -218,10 +218,10 @@ namespace TwiChaDash.Tests
         [Fact]
         public void AllViewMode_HidesEverythingButTheLog()
         {
-            f.Ui(() => f.C<ToolStripMenuItem>("mnu_AlｌViewMode").PerformClick());
+            f.Ui(() => f.C<ToolStripMenuItem>("mnu_AllViewMode").PerformClick());
             Assert.False(f.Ui(() => f.C<Panel>("AnanlyzePanel").Visible || f.C<Panel>("OriginalTextPanel").Visible));
             Assert.True(Settings.Default.AllViewMode);
-            f.Ui(() => f.C<ToolStripMenuItem>("mnu_AlｌViewMode").PerformClick());
+            f.Ui(() => f.C<ToolStripMenuItem>("mnu_AllViewMode").PerformClick());
             Assert.True(f.Ui(() => f.C<Panel>("OriginalTextPanel").Visible));
         }
     }

@@ -77,7 +77,7 @@ namespace TwiChaDash.Tests
         {
             Login();
             Assert.True(f.C<bool>("twitchConnected"));
-            Assert.Equal("#mychannel", f.C<TwitchIrcClient>("twichClient").Channels.Single().Name);
+            Assert.Equal("#mychannel", f.C<TwitchIrcClient>("twitchClient").Channels.Single().Name);
             using (var viewer = new Viewer("viewer1", "#mychannel"))
             {
                 viewer.Send("PRIVMSG #mychannel :hello friend");
@@ -101,7 +101,7 @@ namespace TwiChaDash.Tests
                 f.C<TextBox>("mixerJoinCh").Text = "roomtest";
             });
             f.ShowLog();
-            f.Form.Proedure_ComeMessase("hello", "regular", false);
+            f.Form.Procedure_ComeMessage("hello", "regular", false);
             f.Click("IRCLogout");
             Assert.True(File.Exists(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "TwiChaDash", "Roomroomtest.dat")));
             f.Click("ListClear");
@@ -126,7 +126,7 @@ namespace TwiChaDash.Tests
                 f.C<TextBox>("MixerAccessKey").Text = "token";
             });
             f.Click("IRCLogin");
-            Assert.True(FormFixture.WaitFor(() => f.C<bool>("twitchConnected") && f.C<bool>("MixerConnected") && f.C<TwitchIrcClient>("twichClient").Channels.Count == 1));
+            Assert.True(FormFixture.WaitFor(() => f.C<bool>("twitchConnected") && f.C<bool>("MixerConnected") && f.C<TwitchIrcClient>("twitchClient").Channels.Count == 1));
             Assert.False(f.C<bool>("YoutubeConnected"));
             using (var viewer = new Viewer("viewer2", "#mychannel"))
             {
