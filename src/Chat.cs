@@ -233,7 +233,6 @@ namespace TwiChaDash
 
     private void IrcClient_LocalUser_MessageReceived(object sender,IrcMessageEventArgs e)
     {
-      var localUser = (IrcLocalUser)sender;
       if (e.Source is IrcUser)
       {
         Console.WriteLine("({0}): {1}.",e.Source.Name,e.Text);
@@ -246,13 +245,11 @@ namespace TwiChaDash
 
     private void IrcClient_LocalUser_NoticeReceived(object sender,IrcMessageEventArgs e)
     {
-      var localUser = (IrcLocalUser)sender;
       Console.WriteLine("Notice: {0}.",e.Text);
     }
 
     private void IrcClient_Disconnected(object sender,EventArgs e)
     {
-      var irc = (IrcClient)sender;
       twitchConnected = false;
       Invoke(new Action(() =>
             {
@@ -263,7 +260,6 @@ namespace TwiChaDash
 
     private void IrcClient_Connected(object sender,EventArgs e)
     {
-      var irc = (IrcClient)sender;
       twitchConnected = true;
       Invoke(new Action(() =>
             {
@@ -398,10 +394,10 @@ namespace TwiChaDash
         var jl = new Minovel_CommonLib.JsonListConverter();
         jl.Text = org.Replace("\r\n","");
         jl.DivideTransact_Message();
-        int len = ((List<object>)jl.Item).Count;
+        int len = jl.Item.Count;
         for (int i = 0;i < len;i++)
         {
-          var jlr = (JObject)((List<object>)jl.Item)[i];
+          var jlr = (JObject)jl.Item[i];
           LangList1.Items.Add(String.Format("{0,4:X4}:{1}",(string)jlr["No"],(string)jlr["Name"]));
           LangList2.Items.Add(String.Format("{0,4:X4}:{1}",(string)jlr["No"],(string)jlr["Name"]));
           LangKeyList_ms.Add((string)jlr["microsoft"]);
@@ -549,7 +545,7 @@ namespace TwiChaDash
                 snp.Type = "textMessageEvent";
                 msg.Snippet = snp;
                 var reqs = youtubeService.LiveChatMessages.Insert(msg,"snippet");
-                var reso = reqs.ExecuteAsync();
+                reqs.ExecuteAsync();
               }
             }
             catch { }
@@ -727,8 +723,8 @@ namespace TwiChaDash
           var js = new Minovel_CommonLib.JsonConverter();
           for (int i = 0;i < ChatData.ColumnCount;i++)
           {
-            ((Dictionary<string, object>)js.Item)[ChatData.Columns[i].HeaderText + "_pos"] = ChatData.Columns[i].DisplayIndex;
-            ((Dictionary<string, object>)js.Item)[ChatData.Columns[i].HeaderText + "_en"] = ChatData.Columns[i].Visible;
+            js.Item[ChatData.Columns[i].HeaderText + "_pos"] = ChatData.Columns[i].DisplayIndex;
+            js.Item[ChatData.Columns[i].HeaderText + "_en"] = ChatData.Columns[i].Visible;
           }
           Settings.Default.ChatDataIndex = js.Text;
         }

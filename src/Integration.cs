@@ -164,7 +164,6 @@ namespace TwiChaDash
         }
         public void OnRequest(object sender, HttpServer.RequestEventArgs e)
         {
-            var listener = (HttpServer.HttpListener)sender;
             var req = e.Request;
             var res = e.Response;
 

@@ -422,8 +422,7 @@ namespace TwiChaDash
 				}
 				if (name.Contains("?"))
 				{
-					var indxxx = name.IndexOf("?");
-					name = name.Substring(0, indxxx);
+					name = name.Substring(0, name.IndexOf("?"));
 				}
 
 
@@ -659,7 +658,6 @@ namespace TwiChaDash
 
 		private void IrcClient_LocalUser_LeftChannel(object sender, IrcChannelEventArgs e)
 		{
-			var localUser = (IrcLocalUser)sender;
 
 			e.Channel.UserJoined -= IrcClient_Channel_UserJoined;
 			e.Channel.UserLeft -= IrcClient_Channel_UserLeft;
@@ -669,7 +667,6 @@ namespace TwiChaDash
 
 		void IrcClient_LocalUser_JoinedChannel(object sender, IrcChannelEventArgs e)
 		{
-			var localUser = (IrcLocalUser)sender;
 
 			e.Channel.UserJoined += IrcClient_Channel_UserJoined;
 			e.Channel.UserLeft += IrcClient_Channel_UserLeft;
@@ -682,17 +679,15 @@ namespace TwiChaDash
 
 		private void IrcClient_Channel_NoticeReceived(object sender, IrcMessageEventArgs e)
 		{
-			var channel = (IrcChannel)sender;
 
 		}
 
 		private void IrcClient_Channel_MessageReceived(object sender, IrcMessageEventArgs e)
 		{
-			var channel = (IrcChannel)sender;
 
 
 
-			if ((e.Source is IrcUser) != false)
+			if (e.Source is IrcUser)
 			{
 				Procedure_ComeMessage(e.Text.Trim(), e.Source.Name, false);
 

@@ -99,7 +99,7 @@ namespace TwiChaDash
                 SendBoyomichan.Checked = TwiChaDash.Properties.Settings.Default.SendBoyomichan;
                 BouyomiPort.Value = TwiChaDash.Properties.Settings.Default.BouyomiPort;
                 SelectAzureRegion.Text = TwiChaDash.Properties.Settings.Default.SelectAzureRegion;
-                MaxViewLine.Value = (decimal)TwiChaDash.Properties.Settings.Default.MaxViewLine;
+                MaxViewLine.Value = TwiChaDash.Properties.Settings.Default.MaxViewLine;
                 NoTranslate_withHiragana.Checked = TwiChaDash.Properties.Settings.Default.NoTranslate_withHiragana;
                 NoTranslate_withLang.Checked = TwiChaDash.Properties.Settings.Default.NoTranslate_withLang;
                 UserMemoText.BackColor = TwiChaDash.Properties.Settings.Default.UserMemoTextBackColor;
@@ -142,7 +142,7 @@ namespace TwiChaDash
                     string org = Properties.Settings.Default.ChatDataIndex;
                     var jsConv = new JsonConverter();
                     jsConv.Text = org;
-                    var items = (Dictionary<string, object>)jsConv.Item;
+                    var items = jsConv.Item;
                     for (int j = 0; j < ChatData.ColumnCount; j++)
                     {
                         if (jsConv.ContainsKey(ChatData.Columns[j].HeaderText + "_pos"))
