@@ -339,19 +339,19 @@ namespace TwiChaDash
     {
       string auth = "";
       auth = twitchJoinCh.Text;
-      if (Settings.Default.selectPlatform == 0)
+      if (Settings.Default.selectPlatform == (int)CommunicationMode.Twitch)
       {
         auth = twitchJoinCh.Text;
       }
-      if (Settings.Default.selectPlatform == 1)
+      if (Settings.Default.selectPlatform == (int)CommunicationMode.Youtube)
       {
         auth = youtubeJoinCh.Text;
       }
-      if (Settings.Default.selectPlatform == 2)
+      if (Settings.Default.selectPlatform == (int)CommunicationMode.Mixer)
       {
         auth = mixerJoinCh.Text;
       }
-      if (Settings.Default.selectPlatform == 3)
+      if (Settings.Default.selectPlatform == (int)CommunicationMode.Multi)
       {
         auth = muitiChName.Text;
       }

@@ -21,7 +21,7 @@ namespace TwiChaDash
         }
     }
 
-    /// <summary>selectPlatform の並び</summary>
+    /// <summary>selectPlatform と selectPlatformMulti の並び</summary>
     public enum CommunicationMode
     {
         Twitch,

@@ -305,7 +305,7 @@ namespace TwiChaDash
                 {
                     this.Invoke(new Action(() =>
                     {
-                        if (Properties.Settings.Default.selectPlatform == 1)
+                        if (Properties.Settings.Default.selectPlatform == (int)CommunicationMode.Youtube)
                         {
                             IRCLogout_Click(null, null);
                         }

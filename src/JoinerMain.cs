@@ -411,7 +411,7 @@ namespace TwiChaDash
 			}
 
 			bool multi = selectPlatform.SelectedIndex == (int)CommunicationMode.Multi;
-			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Mixer || multi && PFSelected(2))
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Mixer || multi && PFSelected((int)CommunicationMode.Mixer))
 			{
 
 				String name = MixerUserName.Text;
@@ -496,7 +496,7 @@ namespace TwiChaDash
 
 				});
 			}
-			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Twitch || multi && PFSelected(0))
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Twitch || multi && PFSelected((int)CommunicationMode.Twitch))
 			{
 
 				twitchClient = new TwitchIrcClient();
@@ -517,7 +517,7 @@ namespace TwiChaDash
 
 			}
 
-			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Youtube || multi && PFSelected(1))
+			if (selectPlatform.SelectedIndex == (int)CommunicationMode.Youtube || multi && PFSelected((int)CommunicationMode.Youtube))
 			{
 				if (SelectInputMode.SelectedIndex == 1)
 				{
