@@ -658,7 +658,6 @@ namespace TwiChaDash
 
 		private void IrcClient_LocalUser_LeftChannel(object sender, IrcChannelEventArgs e)
 		{
-
 			e.Channel.UserJoined -= IrcClient_Channel_UserJoined;
 			e.Channel.UserLeft -= IrcClient_Channel_UserLeft;
 			e.Channel.MessageReceived -= IrcClient_Channel_MessageReceived;
@@ -667,7 +666,6 @@ namespace TwiChaDash
 
 		void IrcClient_LocalUser_JoinedChannel(object sender, IrcChannelEventArgs e)
 		{
-
 			e.Channel.UserJoined += IrcClient_Channel_UserJoined;
 			e.Channel.UserLeft += IrcClient_Channel_UserLeft;
 			e.Channel.MessageReceived += IrcClient_Channel_MessageReceived;
@@ -679,14 +677,10 @@ namespace TwiChaDash
 
 		private void IrcClient_Channel_NoticeReceived(object sender, IrcMessageEventArgs e)
 		{
-
 		}
 
 		private void IrcClient_Channel_MessageReceived(object sender, IrcMessageEventArgs e)
 		{
-
-
-
 			if (e.Source is IrcUser)
 			{
 				Procedure_ComeMessage(e.Text.Trim(), e.Source.Name, false);
